@@ -27,7 +27,7 @@ public static class Program
         typeof(main).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(agent, args);
     }
 
-    // The trainer clears the step's reward once sent, then gives the next action.
+    // The trainer clears the step's reward, then acts.
     public static float Act(main agent, float action)
     {
         agent.StepReward = 0f;

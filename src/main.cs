@@ -114,22 +114,23 @@ public class main : Agent
         }
 
         // Encounters are only flagged in OnTriggerEnter and turned into reward on the next action,
-        // so collisions between decisions are still scored; several hits before one action count
-        // as one.
+        // so collisions between decisions are still scored; several hits of one kind before one
+        // action count as one.
         if (good_encounter)
         {
             count_reward++;
             // SetReward overwrites the -0.015 step penalty added above, so a collecting step
             // scores exactly 5, not 4.985.
             SetReward(5f);
-            good_encounter = false;
         }
 
         if (bad_encounter)
         {
-            SetReward(-5f);
+            // With a good target met too, 5 - 5 = 0.
+            SetReward(good_encounter ? 0f : -5f);
             bad_encounter= false;
         }
+        good_encounter = false;
 
         // Falling is checked after moving, so the step that leaves the plane ends the episode once
         // the body drops below y = 0.
@@ -159,7 +160,8 @@ public class main : Agent
     // Heuric control over the agent (testing only)
     public override void Heuristic(float[] actionsOut)
     {
-        // feed keyboard inputs explicitly
+        // feed keyboard inputs explicitly; with no key held, 4 leaves the agent still
+        actionsOut[0] = 4;
         if (Input.GetKey(KeyCode.UpArrow))
         {
             actionsOut[0] = 0;

@@ -1,5 +1,4 @@
-// Stand-in for ML-Agents, which runs only in the Unity editor: the agent's side of the trainer, with
-// the members that main.cs, the example and the tests call.
+// Stand-in for ML-Agents, which runs only in the Unity editor: the members main.cs and the host call.
 using System.Collections.Generic;
 using UnityEngine;
 using Unity.MLAgents.Sensors;

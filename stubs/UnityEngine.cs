@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine, which runs only in the Unity editor: the members that main.cs, the
-// example and the tests call. The host plays the physics.
+// Stand-in for the Unity engine, which runs only in the Unity editor: the members main.cs and the
+// host call; the host plays the physics.
 using System;
 using System.Collections.Generic;
 
@@ -103,8 +103,7 @@ namespace UnityEngine
 
     public class Transform : Component
     {
-        // Nothing has a parent. The agent turns about y alone, so rotation and forward use the yaw
-        // in degrees; a positive yaw turns right seen from above, so 90 faces +x.
+        // No parents; the agent turns about y alone, and a yaw of 90 faces +x.
         public Vector3 position, eulerAngles;
         public Vector3 localPosition { get => position; set => position = value; }
 
