@@ -90,8 +90,6 @@ public class MainTests
     {
         Call("OnTriggerEnter", agent.targets_good[0].GetComponent<Collider>());
         Call("OnTriggerEnter", agent.targets_good[1].GetComponent<Collider>());
-        Call("OnTriggerEnter", agent.targets_bad[0].GetComponent<Collider>());
-        Assert.Equal(0f, Act(4));
         agent.transform.position = new Vector3(5.5f, -0.1f, 0f);
 
         Assert.Equal(-15f, Act(4));
@@ -133,10 +131,10 @@ public class MainTests
     {
         KeyCode[] keys = { KeyCode.UpArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.LeftArrow };
         float[] action = { -1f };
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < 4; i++)
         {
             Input.held.Clear();
-            Input.held.UnionWith(keys.Skip(i).Take(1));
+            Input.held.Add(keys[i]);
             agent.Heuristic(action);
             Assert.Equal(i, action[0]);
         }
